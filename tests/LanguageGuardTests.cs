@@ -33,4 +33,19 @@ public sealed class LanguageGuardTests : System.IDisposable
         Assert.Equal(new[] { "plugins" }, Directory.GetFileSystemEntries(Root).Select(Path.GetFileName));
         Assert.Empty(LanguageGuard.TargetDLLs);
     }
+
+    [Fact]
+    public void NoPluginsFolderChangesNothing()
+    {
+        Directory.CreateDirectory(Root);
+        Assert.Equal("", Initialize());
+        Assert.Empty(Directory.GetFileSystemEntries(Root));
+    }
+
+    [Fact]
+    public void AFailureIsPrintedNotThrown()
+    {
+        Paths.BepInExRootPath = null;
+        Assert.Contains("[RENBEVIK LanguageGuard] ERROR: ", Output.Of(LanguageGuard.Initialize));
+    }
 }
