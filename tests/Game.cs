@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using NS_KingModUtilities;
 using RENBEVIK.KingDBZFix;
 using RoR2;
@@ -68,6 +70,13 @@ public sealed class Game : ICollectionFixture<Game>
         Process.Start("chmod", "+x \"" + renderer + "\"").WaitForExit();
         return renderer;
     }
+
+    // A class of the language core, whose members the plug-in reaches by reflection.
+    public static Type Core(string name) => typeof(R2API.LanguageAPI).Assembly.GetType("R2API." + name);
+
+    // The game's language registry, as the core hands it out.
+    public static Dictionary<string, RoR2.Language> Languages() => (Dictionary<string, RoR2.Language>)Core("CustomLanguageRegistration")
+        .GetMethod("GetLanguagesByName", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 
     // Switches the language as the game does and lets a frame see it.
     public static void Switch(string language)

@@ -14,15 +14,10 @@ public sealed class LanguageSupportTests
 
     public LanguageSupportTests(Game game) => this.game = game;
 
-    private static System.Type Core(string type) => typeof(R2API.LanguageAPI).Assembly.GetType("R2API." + type);
-
-    private static Dictionary<string, Language> Registry() =>
-        (Dictionary<string, Language>)Core("CustomLanguageRegistration").GetMethod("GetLanguagesByName", PrivateStatic).Invoke(null, null);
-
     [Fact]
     public void StartPutsTheThreeNamesInTheCoreAndWarnsOfMissingOrBrokenFlags()
     {
-        Dictionary<string, string> map = (Dictionary<string, string>)Core("LanguageNames").GetField("Map", PrivateStatic).GetValue(null);
+        Dictionary<string, string> map = (Dictionary<string, string>)Game.Core("LanguageNames").GetField("Map", PrivateStatic).GetValue(null);
         Assert.Equal(new[] { "Thai", "Hindi", "Arabic" }, new[] { map["th"], map["hi"], map["ar"] });
         Assert.Contains("Idiomas registrados: Thai, Hindi, Arabic.", game.StartLog);
         Assert.Contains("Bandeira ausente: hi", game.StartLog);
@@ -32,7 +27,7 @@ public sealed class LanguageSupportTests
     [Fact]
     public void ReadingTheListOrSwitchingCreatesTheMissingEntries()
     {
-        foreach (string code in new[] { "th", "hi", "ar" }) Registry().Remove(code);
+        foreach (string code in new[] { "th", "hi", "ar" }) Game.Languages().Remove(code);
         Language[] all = Language.GetAllLanguages().ToArray();
         Language thai = all.Single(language => language.name == "th");
         Assert.Equal("Thai", thai.selfName);
@@ -40,13 +35,13 @@ public sealed class LanguageSupportTests
         Assert.Null(all.Single(language => language.name == "hi").iconSprite);
         Assert.Null(all.Single(language => language.name == "ar").iconSprite);
 
-        Registry().Remove("ar");
+        Game.Languages().Remove("ar");
         Assert.Equal("Arabic", Language.FindLanguageByName("ar").selfName);
-        Registry().Remove("hi");
+        Game.Languages().Remove("hi");
         Language.SetCurrentLanguage("hi");
         Assert.Equal("Hindi", Language.currentLanguage.selfName);
-        Registry().Remove("th");
-        Assert.Equal("Thai", ((Dictionary<string, string>)Core("LanguageNames").GetMethod("GetAvailableLanguages", PrivateStatic).Invoke(null, null))["th"]);
+        Game.Languages().Remove("th");
+        Assert.Equal("Thai", ((Dictionary<string, string>)Game.Core("LanguageNames").GetMethod("GetAvailableLanguages", PrivateStatic).Invoke(null, null))["th"]);
     }
 
     [Fact]
