@@ -19,7 +19,6 @@ public sealed class Game : ICollectionFixture<Game>
 {
     public readonly string PluginFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
     public readonly string StartLog;
-    public readonly string Renderer;
     public readonly HUD Hud;
     public readonly StageCountDisplay Stage;
     public readonly AmbientLevelDisplay Level;
@@ -32,10 +31,9 @@ public sealed class Game : ICollectionFixture<Game>
     public Game()
     {
         Directory.CreateDirectory(Path.Combine(PluginFolder, "assets"));
-        Directory.CreateDirectory(Path.Combine(PluginFolder, "renderer"));
         File.WriteAllBytes(Path.Combine(PluginFolder, "assets", "flag-th.png"), new Texture2D(30, 20, TextureFormat.RGBA32, false).EncodeToPNG());
         File.WriteAllText(Path.Combine(PluginFolder, "assets", "flag-ar.png"), "not a picture");
-        Renderer = InstallRenderer(PluginFolder);
+        InstallRenderer(PluginFolder);
         StartLog = Output.Of(() =>
         {
             Program.Load<MainPlugin>(typeof(MainPlugin).Assembly.Location);
@@ -52,9 +50,8 @@ public sealed class Game : ICollectionFixture<Game>
         Level.lastLevel = 7;
         Objective.cachedString = "Find the Teleporter";
         HGTextMeshProUGUI thai = Program.AddLabel(Hud.transform, "สวัสดี");
-        Program.Frame();
+        RendererStartedBeforeLoad = Output.Of(Program.Frame).Contains("Renderização das traduções ativada.");
         HudAfterFirstFrame = Stage.lastStage + " " + Level.lastLevel + " " + Objective.cachedString;
-        RendererStartedBeforeLoad = File.Exists(RequestLog);
         UnityEngine.Object.Destroy(thai.gameObject);
         RoR2Application.onLoadFinished();
     }
