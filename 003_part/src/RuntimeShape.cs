@@ -97,8 +97,9 @@ internal static class RuntimeShape
             if (lower.StartsWith("renbevik-sprite=", StringComparison.Ordinal))
             {
                 // A sprite becomes one placeholder character, which later gives it a glyph box to
-                // paint into; body is used instead of lower because base64 is case-sensitive.
-                spans.Add(new Span { Name = "renbevik-sprite", Value = body.Substring("renbevik-sprite=".Length), Start = clean.Length, End = clean.Length + 1 });
+                // paint into; raw is used instead of lower or body because base64 is case-sensitive
+                // and may end with a slash.
+                spans.Add(new Span { Name = "renbevik-sprite", Value = raw.Substring("renbevik-sprite=".Length), Start = clean.Length, End = clean.Length + 1 });
                 clean.Append('\u25A1');
             }
             else if (lower.Trim() == "br") clean.Append('\n');
@@ -220,6 +221,9 @@ internal static class RuntimeShape
         // between them.
         int imageHeight = (int)Math.Ceiling(ft.Height * actualRatio) + 6;
         int imageWidth = Math.Min(width, (int)Math.Ceiling(canvasTextWidth * actualRatio) + 8);
+        // Right-to-left text is laid out leftward from its origin, so Arabic starts at the right
+        // edge of the text box.
+        var origin = new Point(lang == "ar" ? canvasTextWidth : 0, 0);
         var visual = new DrawingVisual();
         using (var dc = visual.RenderOpen())
         {
@@ -232,16 +236,16 @@ internal static class RuntimeShape
             {
                 int start = s.Start + breaks.Count(c => c <= s.Start), end = s.End + breaks.Count(c => c < s.End) - start;
                 if (end <= 0) continue;
-                Geometry geom = ft.BuildHighlightGeometry(new Point(0, 0), start, end);
+                Geometry geom = ft.BuildHighlightGeometry(origin, start, end);
                 if (geom != null) dc.DrawGeometry(MakeBrush(s.Value, Brushes.Transparent), null, geom);
             }
-            dc.DrawText(ft, new Point(0, 0));
+            dc.DrawText(ft, origin);
             // Sprites are drawn over their transparent placeholders, in a square centred in the
             // placeholder's glyph box; bad base64 or image data throws and fails the job.
             foreach (var s in spans.Where(s => s.Name == "renbevik-sprite"))
             {
                 int start = s.Start + breaks.Count(c => c <= s.Start);
-                Geometry geom = ft.BuildHighlightGeometry(new Point(0, 0), start, 1);
+                Geometry geom = ft.BuildHighlightGeometry(origin, start, 1);
                 if (geom == null) continue;
                 var image = new BitmapImage();
                 using (var sprite = new MemoryStream(Convert.FromBase64String(s.Value)))

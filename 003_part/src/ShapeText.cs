@@ -208,8 +208,10 @@ static class ShapeText
         // Twelve pixels cover the 4-pixel top offset used in DrawText plus a bottom margin.
         int height = (int)Math.Ceiling(text.Height) + 12;
         var visual = new DrawingVisual();
+        // Right-to-left text is laid out leftward from its origin, so Arabic starts 10 pixels
+        // from the right edge.
         using (DrawingContext context = visual.RenderOpen())
-            context.DrawText(text, new Point(10, 4));
+            context.DrawText(text, new Point(lang == "ar" ? width - 10 : 10, 4));
         var bitmap = new RenderTargetBitmap(width, height, 96, 96, PixelFormats.Pbgra32);
         bitmap.Render(visual);
         var encoder = new PngBitmapEncoder();
