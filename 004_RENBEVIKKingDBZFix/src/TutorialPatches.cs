@@ -153,16 +153,18 @@ namespace RENBEVIK.KingDBZFix
             catch { }
         }
 
-        // Garante localizacao em todo HUD existente (verificacao no maximo uma vez por segundo).
-        private static float _nextHudCheckTime = 0f;
+        // Garante localizacao em todo HUD existente (verificacao no maximo uma vez por segundo por HUD).
+        private static readonly ConditionalWeakTable<HUD, StrongBox<float>>
+            _nextHudCheckTime = new ConditionalWeakTable<HUD, StrongBox<float>>();
         [HarmonyPatch(typeof(HUD), "Update")]
         [HarmonyPostfix]
         public static void Postfix_HUD_Update(HUD __instance)
         {
             if (__instance == null) return;
-            if (UnityEngine.Time.unscaledTime > _nextHudCheckTime)
+            var nextHudCheckTime = _nextHudCheckTime.GetValue(__instance, _ => new StrongBox<float>(0f));
+            if (UnityEngine.Time.unscaledTime > nextHudCheckTime.Value)
             {
-                _nextHudCheckTime = UnityEngine.Time.unscaledTime + 1f;
+                nextHudCheckTime.Value = UnityEngine.Time.unscaledTime + 1f;
                 try { LocalizeTutorialUI(__instance.gameObject); } catch { }
             }
         }
