@@ -117,6 +117,13 @@ internal sealed class LanguageRenderWorker : IDisposable
         {
             failed = true;
         }
+        finally
+        {
+            // With its input closed the worker exits; the process is released only after its
+            // output has ended, so no read of it is still pending.
+            process.WaitForExit();
+            process.Dispose();
+        }
     }
     internal void Update(float now)
     {
@@ -384,7 +391,8 @@ internal sealed class LanguageRenderWorker : IDisposable
         });
     }
     /// <summary>
-    /// Can be called more than once; stops the writer thread and destroys every cached texture.
+    /// Can be called more than once; stops the writer thread, which then releases the process, and
+    /// destroys every cached texture.
     /// </summary>
     public void Dispose()
     {
