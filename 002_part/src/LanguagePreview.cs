@@ -48,10 +48,10 @@ public sealed class LanguagePreview : BaseUnityPlugin
     private static FieldInfo iconSprite;
     private static LanguagePreview instance;
     /// <summary>
-    /// ready is set only after Awake completes. settingsLoaded turns true once the game has
+    /// ready is set only after Awake completes. gameLoaded turns true once the game has
     /// finished loading. renderAttempted makes the renderer start a one-time try.
     /// </summary>
-    private bool ready, settingsLoaded, renderAttempted;
+    private bool ready, gameLoaded, renderAttempted;
     /// <summary>
     /// Unscaled time of the next LateUpdate poll.
     /// </summary>
@@ -69,7 +69,7 @@ public sealed class LanguagePreview : BaseUnityPlugin
             // Writing into the core's private name map lets it show the display names for these
             // codes.
             Dictionary<string, string> map = (Dictionary<string, string>)names
-                .GetField("Map", BindingFlags.Static | BindingFlags.NonPublic)
+                .GetField("Map", PrivateStatic)
                 .GetValue(null);
             for (int i = 0; i < Codes.Length; i++) map[Codes[i]] = DisplayNames[i];
             // The Language properties expose no setter, so their backing fields are written
@@ -109,14 +109,14 @@ public sealed class LanguagePreview : BaseUnityPlugin
             if (setLanguage != null)
                 harmony.Patch(setLanguage, prefix: new HarmonyMethod(typeof(LanguagePreview), nameof(BeforeSwitch)) { priority = Priority.First });
             // Assets and the renderer executable are looked up next to the plugin assembly.
-            string root = Path.Combine(Path.GetDirectoryName(Info.Location), "assets");
+            string assets = Path.Combine(Path.GetDirectoryName(Info.Location), "assets");
             renderer = Path.Combine(Path.GetDirectoryName(Info.Location), "renderer", "ShapeText.exe");
             // A pictures key is added even when the flag is missing, so rendering still works
             // without a flag.
             foreach (string code in Codes)
             {
                 pictures.Add(code, new Dictionary<string, Texture2D>());
-                LoadFlag(root, code);
+                LoadFlag(assets, code);
             }
             RoR2Application.onLoadFinished += OnGameLoaded;
             ready = true;
@@ -144,7 +144,7 @@ public sealed class LanguagePreview : BaseUnityPlugin
 
     private void OnGameLoaded()
     {
-        settingsLoaded = true;
+        gameLoaded = true;
     }
 
     /// <summary>
@@ -250,13 +250,13 @@ public sealed class LanguagePreview : BaseUnityPlugin
             Logger.LogInfo("Idioma ativo: " + key);
             // The first detection, when lastLanguage is still null, does not refresh the HUD; only
             // a real switch does.
-            bool restorePlayerText = lastLanguage != null;
+            bool refreshHud = lastLanguage != null;
             lastLanguage = key;
             EnsureRegistered();
             // Every overlay is dropped on a switch, so images of text in the old language are not
             // left on screen.
             foreach (TextMeshProUGUI label in rendered.Keys.ToArray()) RemoveOverlay(label);
-            if (restorePlayerText) RefreshHudLanguage();
+            if (refreshHud) RefreshHudLanguage();
         }
         Dictionary<string, Texture2D> map;
         // For languages outside Codes, the pass ends here, after the cleanup above.
@@ -277,13 +277,13 @@ public sealed class LanguagePreview : BaseUnityPlugin
             // 0.5 later, this gives anchors of 0, 0.5 and 1.
             int direction = label.horizontalAlignment == HorizontalAlignmentOptions.Right ? 2 :
                 label.horizontalAlignment == HorizontalAlignmentOptions.Center ? 1 : 0;
-            // This local shadows the field. It is true when the text holds a character of the
-            // active script, and the renderer starts only then and only after the game has loaded.
-            bool ready = HasNewScript(label.text, key);
-            if (ready && settingsLoaded) StartRenderer();
+            // True when the text holds a character of the active script; the renderer starts only
+            // then and only after the game has loaded.
+            bool newScript = HasNewScript(label.text, key);
+            if (newScript && gameLoaded) StartRenderer();
             // When no texture is available yet, any overlay is removed and the label shows its own
             // text.
-            if (!ready || worker == null || !worker.TryGet(label, key, direction, Time.unscaledTime, out Texture2D texture))
+            if (!newScript || worker == null || !worker.TryGet(label, key, direction, Time.unscaledTime, out Texture2D texture))
             {
                 RemoveOverlay(label);
                 continue;
@@ -330,13 +330,13 @@ public sealed class LanguagePreview : BaseUnityPlugin
         {
             // Setting the cached last stage and level to int.MinValue makes the cache differ from
             // any real value.
-            FieldInfo stageLanguage = AccessTools.Field(typeof(RoR2.UI.StageCountDisplay), "lastStage");
+            FieldInfo lastStage = AccessTools.Field(typeof(RoR2.UI.StageCountDisplay), "lastStage");
             foreach (RoR2.UI.StageCountDisplay display in FindObjectsOfType<RoR2.UI.StageCountDisplay>())
-                stageLanguage?.SetValue(display, int.MinValue);
+                lastStage?.SetValue(display, int.MinValue);
 
-            FieldInfo levelLanguage = AccessTools.Field(typeof(RoR2.UI.AmbientLevelDisplay), "lastLevel");
+            FieldInfo lastLevel = AccessTools.Field(typeof(RoR2.UI.AmbientLevelDisplay), "lastLevel");
             foreach (RoR2.UI.AmbientLevelDisplay display in FindObjectsOfType<RoR2.UI.AmbientLevelDisplay>())
-                levelLanguage?.SetValue(display, int.MinValue);
+                lastLevel?.SetValue(display, int.MinValue);
 
             FieldInfo objectiveTrackers = AccessTools.Field(typeof(RoR2.UI.ObjectivePanelController), "objectiveTrackers");
             FieldInfo objectiveText = AccessTools.Field(

@@ -211,7 +211,7 @@ internal sealed class LanguageRenderWorker : IDisposable
         string markup = label.richText ? ExpandStyles(label) : label.text;
         // One-off size diagnostic for two specific Arabic texts, logged once per text.
         if (lang == "ar" && (label.text.Contains("الصاعقة الغلفانية") || label.text.Contains("Commando مقاتل")) && measured.Add(label.text))
-            log.Invoke("RENBEVIK SIZE DIAGNOSTIC: text=" + label.text.Substring(0, Math.Min(60, label.text.Length)) +
+            log("RENBEVIK SIZE DIAGNOSTIC: text=" + label.text.Substring(0, Math.Min(60, label.text.Length)) +
                 " rect=" + label.rectTransform.rect +
                 " font=" + label.fontSize +
                 " min=" + label.fontSizeMin +
@@ -252,7 +252,7 @@ internal sealed class LanguageRenderWorker : IDisposable
             Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(markup));
         // TryAdd does not block; when the queue is full the request is simply tried again later.
         if (!requests.TryAdd(request)) return false;
-        if (nextId == 1) log.Invoke("Renderização das traduções ativada.");
+        if (nextId == 1) log("Renderização das traduções ativada.");
         queued.Add(key);
         pending.Add(id, key);
         return false;
@@ -349,7 +349,7 @@ internal sealed class LanguageRenderWorker : IDisposable
             // Oversized encodings are not cached, so such a sprite is encoded again on each call.
             if (cached.Length > 65536) return null;
             spriteImages[cacheKey] = cached;
-            log.Invoke("Ícone de texto extraído para renderização: " + (int)rect.width + "x" + (int)rect.height + ".");
+            log("Ícone de texto extraído para renderização: " + (int)rect.width + "x" + (int)rect.height + ".");
             return cached;
         }
         finally
