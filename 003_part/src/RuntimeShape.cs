@@ -160,22 +160,22 @@ internal static class RuntimeShape
             // Each inserted newline shifts the offsets. For breaks [5,10] and a span from 5 to 12,
             // start is 5+1=6 and the length is 12+2-6=8, which covers the seven characters plus
             // the newline at 10; a break at Start falls before the span.
-            int start = s.Start + breaks.Count(c => c <= s.Start), end = s.End + breaks.Count(c => c < s.End) - start;
-            if (end <= 0) continue;
+            int start = s.Start + breaks.Count(c => c <= s.Start), length = s.End + breaks.Count(c => c < s.End) - start;
+            if (length <= 0) continue;
             // mark is drawn later, nobr only affects breaks, and link and mspace have no case
             // here.
             switch (s.Name)
             {
-                case "color": ft.SetForegroundBrush(MakeBrush(s.Value, Brushes.White), start, end); break;
-                case "b": ft.SetFontWeight(FontWeights.Bold, start, end); break;
-                case "i": ft.SetFontStyle(FontStyles.Italic, start, end); break;
-                case "u": ft.SetTextDecorations(TextDecorations.Underline, start, end); break;
-                case "s": ft.SetTextDecorations(TextDecorations.Strikethrough, start, end); break;
+                case "color": ft.SetForegroundBrush(MakeBrush(s.Value, Brushes.White), start, length); break;
+                case "b": ft.SetFontWeight(FontWeights.Bold, start, length); break;
+                case "i": ft.SetFontStyle(FontStyles.Italic, start, length); break;
+                case "u": ft.SetTextDecorations(TextDecorations.Underline, start, length); break;
+                case "s": ft.SetTextDecorations(TextDecorations.Strikethrough, start, length); break;
                 // Keep the generic advance, then paint the sprite over it.
-                case "renbevik-sprite": ft.SetForegroundBrush(Brushes.Transparent, start, end); break;
+                case "renbevik-sprite": ft.SetForegroundBrush(Brushes.Transparent, start, length); break;
                 // Only percentages above 0 and up to 400 apply; other values leave the size
                 // unchanged.
-                case "size": if (s.Value.EndsWith("%") && double.TryParse(s.Value.TrimEnd('%'), NumberStyles.Float, CultureInfo.InvariantCulture, out double pct) && pct > 0 && pct <= 400) ft.SetFontSize(size * pct / 100, start, end); break;
+                case "size": if (s.Value.EndsWith("%") && double.TryParse(s.Value.TrimEnd('%'), NumberStyles.Float, CultureInfo.InvariantCulture, out double pct) && pct > 0 && pct <= 400) ft.SetFontSize(size * pct / 100, start, length); break;
             }
         }
         // The recursive call ends because the collapsed markup no longer contains two or more line
@@ -183,8 +183,8 @@ internal static class RuntimeShape
         if (wrap && maxHeight <= 1000 && ft.Height > maxHeight - 6)
         {
             // Collapse runs of blank lines and try again.
-            string hardBreaks = System.Text.RegularExpressions.Regex.Replace(markup, @"(?:\r\n|\r|\n){2,}", "\n");
-            if (hardBreaks != markup) return Render(family, lang, width, maxHeight, size, wrap, alignment, color, hardBreaks);
+            string collapsed = Regex.Replace(markup, @"(?:\r\n|\r|\n){2,}", "\n");
+            if (collapsed != markup) return Render(family, lang, width, maxHeight, size, wrap, alignment, color, collapsed);
         }
         if (wrap && lang != "th")
         {
@@ -202,10 +202,10 @@ internal static class RuntimeShape
                 ft.SetFontSize(fitted);
                 foreach (var s in spans.Where(s => s.Name == "size"))
                 {
-                    int start = s.Start + breaks.Count(c => c <= s.Start), end = s.End + breaks.Count(c => c < s.End) - start;
-                    if (end > 0 && s.Value.EndsWith("%") &&
+                    int start = s.Start + breaks.Count(c => c <= s.Start), length = s.End + breaks.Count(c => c < s.End) - start;
+                    if (length > 0 && s.Value.EndsWith("%") &&
                         double.TryParse(s.Value.TrimEnd('%'), NumberStyles.Float, CultureInfo.InvariantCulture, out double pct) && pct > 0 && pct <= 400)
-                        ft.SetFontSize(fitted * pct / 100, start, end);
+                        ft.SetFontSize(fitted * pct / 100, start, length);
                 }
                 if (fitted <= 4) break;
             }
@@ -234,9 +234,9 @@ internal static class RuntimeShape
             // colour gives a transparent brush.
             foreach (var s in spans.Where(s => s.Name == "mark"))
             {
-                int start = s.Start + breaks.Count(c => c <= s.Start), end = s.End + breaks.Count(c => c < s.End) - start;
-                if (end <= 0) continue;
-                Geometry geom = ft.BuildHighlightGeometry(origin, start, end);
+                int start = s.Start + breaks.Count(c => c <= s.Start), length = s.End + breaks.Count(c => c < s.End) - start;
+                if (length <= 0) continue;
+                Geometry geom = ft.BuildHighlightGeometry(origin, start, length);
                 if (geom != null) dc.DrawGeometry(MakeBrush(s.Value, Brushes.Transparent), null, geom);
             }
             dc.DrawText(ft, origin);

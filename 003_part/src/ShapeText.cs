@@ -168,14 +168,14 @@ static class ShapeText
     {
         // The lazy group stops at the first closing tag, so tags cannot nest.
         var marker = new Regex("<color=(#[0-9A-Fa-f]{6})>(.*?)</color>");
-        string pattern = marker.Replace(markup, "$2");
+        string plain = marker.Replace(markup, "$2");
         string cultureName = lang == "ar" ? "ar-SA" : lang == "hi" ? "hi-IN" : "th-TH";
         var culture = CultureInfo.GetCultureInfo(cultureName);
         // Wraps 28 pixels inside the width, narrower than MaxTextWidth below, so WPF should not
         // need to wrap the line again.
-        var thaiBreaks = lang == "th" ? WrapThai(pattern, typeface, culture, size, width - 28)
+        var thaiBreaks = lang == "th" ? WrapThai(plain, typeface, culture, size, width - 28)
             : new List<int>();
-        var wrapped = new StringBuilder(pattern);
+        var wrapped = new StringBuilder(plain);
         // Inserting from the last offset back keeps the earlier offsets valid.
         for (int i = thaiBreaks.Count - 1; i >= 0; i--)
             wrapped.Insert(thaiBreaks[i], '\n');
