@@ -43,12 +43,12 @@ namespace RENBEVIK.KingDBZFix
                 var label = OverviewField?.GetValue(__instance) as HGTextMeshProUGUI;
                 if (label == null) return;
 
-                string canonical = KingDBZFixPlugin.SafeGetString(
+                string localized = KingDBZFixPlugin.SafeGetString(
                     "KINGMOD_TRANSFORMATIONS",
                     "Transformations");
-                if (label.text != canonical)
+                if (label.text != localized)
                 {
-                    label.text = canonical;
+                    label.text = localized;
                 }
             }
             catch (Exception ex)
@@ -70,17 +70,17 @@ namespace RENBEVIK.KingDBZFix
                     Sources.TryGetValue(transformation, out previous);
                     if (transformation.text == "Base Form" || (previous != null && transformation.text == previous.Last))
                     {
-                        string canonical = KingDBZFixPlugin.SafeGetString("KINGMOD_BASE_FORM", "Base Form");
+                        string localized = KingDBZFixPlugin.SafeGetString("KINGMOD_BASE_FORM", "Base Form");
                         if (previous == null)
                         {
                             previous = Sources.GetValue(transformation, _ => new LabelSnapshot());
                         }
 
                         previous.Source = "Base Form";
-                        previous.Last = canonical;
-                        if (transformation.text != canonical)
+                        previous.Last = localized;
+                        if (transformation.text != localized)
                         {
-                            transformation.text = canonical;
+                            transformation.text = localized;
                         }
                     }
                 }
@@ -94,8 +94,8 @@ namespace RENBEVIK.KingDBZFix
                         ? previous.Source
                         : power.text;
 
-                    string canonical = TransformationsMenuPatches.LocalizeStatsText(source);
-                    if (canonical != source || (previous != null && power.text == previous.Last))
+                    string localized = TransformationsMenuPatches.LocalizeStatsText(source);
+                    if (localized != source || (previous != null && power.text == previous.Last))
                     {
                         if (previous == null)
                         {
@@ -103,10 +103,10 @@ namespace RENBEVIK.KingDBZFix
                         }
 
                         previous.Source = source;
-                        previous.Last = canonical;
-                        if (power.text != canonical)
+                        previous.Last = localized;
+                        if (power.text != localized)
                         {
-                            power.text = canonical;
+                            power.text = localized;
                         }
                     }
                 }

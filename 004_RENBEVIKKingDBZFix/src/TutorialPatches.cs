@@ -184,10 +184,10 @@ namespace RENBEVIK.KingDBZFix
                         continue;
                     }
 
-                    string source = TranslateComponent(t, t.text);
-                    if (source != t.text)
+                    string translated = TranslateComponent(t, t.text);
+                    if (translated != t.text)
                     {
-                        t.text = source;
+                        t.text = translated;
                     }
                 }
             }
@@ -202,10 +202,10 @@ namespace RENBEVIK.KingDBZFix
                         continue;
                     }
 
-                    string source = TranslateComponent(t, t.text);
-                    if (source != t.text)
+                    string translated = TranslateComponent(t, t.text);
+                    if (translated != t.text)
                     {
-                        t.text = source;
+                        t.text = translated;
                     }
                 }
             }
