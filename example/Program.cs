@@ -55,7 +55,7 @@ public static class Program
         return 0;
     }
 
-    // KingModUtilities' own calls (K4-K8), each printed as the player sees it after the patches.
+    // KingModUtilities' own calls, each printed as the player sees it after the patches.
     private static void ShowKingModUtilities(HUD hud)
     {
         Console.WriteLine("Ki cost: " + MainPlugin.CreateKiCostDescription("200"));

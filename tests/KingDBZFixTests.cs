@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using Xunit;
 using Language = RoR2.Language;
 
-// K1-K8: the KingModUtilities fix, with KingModUtilities' own methods called as that mod calls them.
+// The KingModUtilities fix, with KingModUtilities' own methods called as that mod calls them.
 [Collection(nameof(Game))]
 public sealed class KingDBZFixTests
 {

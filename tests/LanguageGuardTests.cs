@@ -3,7 +3,7 @@ using System.Linq;
 using BepInEx;
 using Xunit;
 
-// G1: the patcher, started as BepInEx's preloader starts it.
+// The patcher, started as BepInEx's preloader starts it.
 public sealed class LanguageGuardTests : System.IDisposable
 {
     private readonly string game = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;

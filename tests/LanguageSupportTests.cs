@@ -5,7 +5,7 @@ using RoR2;
 using UnityEngine;
 using Xunit;
 
-// L1-L3: the language support plug-in's start, selector entries and language switch.
+// The language support plug-in's start, selector entries and language switch.
 [Collection(nameof(Game))]
 public sealed class LanguageSupportTests
 {

@@ -12,7 +12,7 @@ using UnityEngine.TextCore;
 using UnityEngine.UI;
 using Xunit;
 
-// L4-L5: overlays laid over labels in the new scripts, and the render requests behind them. The pictures come from
+// Overlays laid over labels in the new scripts, and the render requests behind them. The pictures come from
 // tests/renderer.py, put where the plug-in starts renderer/ShapeText.exe.
 [Collection(nameof(Game))]
 public sealed class RenderTests
