@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -79,6 +80,24 @@ public sealed class RenderTests
         Program.Load<LanguagePreview>(plugin.Info.Location);
         RoR2.RoR2Application.onLoadFinished();
         foreach (HGTextMeshProUGUI label in labels) UnityEngine.Object.Destroy(label.gameObject);
+    }
+
+    // The start, run as a person runs it with the stand-in renderer beside it, ends once it has printed the overlay.
+    [Fact]
+    public void TheStartWithARendererAnsweringExits()
+    {
+        string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll").Append(typeof(Program).Assembly.Location))
+            File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+        Game.InstallRenderer(folder);
+        using (Process start = Process.Start(new ProcessStartInfo("mono", "Example.exe \"" + folder + "\" th ไทย")
+            { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true }))
+        {
+            bool exited = start.WaitForExit(20000);
+            if (!exited) start.Kill();
+            Assert.True(exited);
+            Assert.Contains("Label \"ไทย\": alpha 0, overlay 300x50", start.StandardOutput.ReadToEnd());
+        }
     }
 
     [Fact]

@@ -117,13 +117,11 @@ internal sealed class LanguageRenderWorker : IDisposable
         {
             failed = true;
         }
-        finally
-        {
-            // With its input closed the worker exits; the process is released only after its
-            // output has ended, so no read of it is still pending.
-            process.WaitForExit();
-            process.Dispose();
-        }
+        // With its input closed the worker exits; the process is released only after its
+        // output has ended, so no read of it is still pending. Not in a finally: when the
+        // runtime ends this thread at exit, the end of the output is never read.
+        process.WaitForExit();
+        process.Dispose();
     }
     internal void Update(float now)
     {
